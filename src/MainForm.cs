@@ -645,7 +645,7 @@ namespace RegEdit
 						{
 							string mui_sz_str = "";
 							mui_sz_str = val_data.Substring(iRet+7);
-							mui_sz_str.Trim();
+							mui_sz_str = mui_sz_str.Trim().Trim('"');
 							
 							string[] mui_sz_array = mui_sz_str.Split(',');
 
