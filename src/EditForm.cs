@@ -7,19 +7,20 @@ namespace RegEdit
 {
 	/// <summary>
 	/// One dialog for adding a key, adding a String or DWord value and editing a value's data.
-	/// The caller presets valueName and valueData and reads them back after OK.
+	/// The caller presets valueName and valueData and reads them back after OK. MZForm and
+	/// HexEditForm build on it.
 	/// </summary>
 	public class EditForm : System.Windows.Forms.Form
 	{
 		public string valueName = "";
 		public string valueData = "";
 
-		private System.Windows.Forms.Label label_name;
-		private System.Windows.Forms.TextBox textBox_name;
-		private System.Windows.Forms.Label label_data;
-		private System.Windows.Forms.TextBox textBox_data;
-		private System.Windows.Forms.Button button_ok;
-		private System.Windows.Forms.Button button_cancel;
+		protected System.Windows.Forms.Label label_name;
+		protected System.Windows.Forms.TextBox textBox_name;
+		protected System.Windows.Forms.Label label_data;
+		protected System.Windows.Forms.TextBox textBox_data;
+		protected System.Windows.Forms.Button button_ok;
+		protected System.Windows.Forms.Button button_cancel;
 
 		public EditForm()
 		{
@@ -106,7 +107,7 @@ namespace RegEdit
 		/// Shows the dialog with the given title and labels; on OK the boxes' text goes to
 		/// valueName and valueData.
 		/// </summary>
-		private bool show_dialog(string title, string name_label, string data_label)
+		protected bool show_dialog(string title, string name_label, string data_label)
 		{
 			this.Text = title;
 			this.label_name.Text = name_label;
