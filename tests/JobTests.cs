@@ -51,7 +51,7 @@ namespace RegEdit.Tests
 
 				Assert.IsType<About>(ui.Dialog);
 				Assert.False(ui.Dialog.Visible);
-				Assert.Contains("Version 1.2.2", ui.Dialog.Controls.Cast<Control>().Select(c => c.Text).First(t => t.Contains("Version")));
+				Assert.Contains(ui.Dialog.Controls.Cast<Control>(), c => c.Text.Contains("Version 1.2.2"));
 			}
 		}
 
