@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -102,8 +101,8 @@ namespace RegEdit.Tests
 		}
 
 		/// <summary>
-		/// Answers the next modal dialog: fills its text boxes in order (null leaves one as it is), or the file name box of a
-		/// file dialog, then presses OK or Cancel.
+		/// Answers the next modal dialog: fills its text boxes in order (null leaves one as it is),
+		/// or the file name box of a file dialog, then presses OK or Cancel.
 		/// </summary>
 		public void Answer(bool ok, params string[] texts)
 		{
