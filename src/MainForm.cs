@@ -290,9 +290,8 @@ namespace RegEdit
 			CreateRegTree();
 		}
 		/// <summary>
-		/// Loads the whole branch up front, recursing only into keys that have subkeys. The catch
-		/// sits outside the loop, so one failing subkey ends the loop for its remaining siblings,
-		/// and nodes already added stay.
+		/// Loads the whole branch up front, recursing only into keys that have subkeys. A subkey
+		/// that fails to open stays as a node without children, and its siblings are still loaded.
 		/// </summary>
 		private void AddNodesByRegKey (TreeNode curr_node, RegistryKey regkey)
 		{
@@ -303,13 +302,19 @@ namespace RegEdit
 					TreeNode new_node = new TreeNode(key_name);
 					curr_node.Nodes.Add(new_node);
 
-					RegistryKey new_regkey = regkey.OpenSubKey(key_name);
-
-					if (new_regkey.SubKeyCount > 0)
+					try
 					{
-						this.AddNodesByRegKey(new_node, new_regkey);
+						RegistryKey new_regkey = regkey.OpenSubKey(key_name);
+
+						if (new_regkey.SubKeyCount > 0)
+						{
+							this.AddNodesByRegKey(new_node, new_regkey);
+						}
+						new_regkey.Close();
 					}
-					new_regkey.Close();
+					catch (Exception)
+					{
+					}
 				}
 			}
 			catch (Exception)
@@ -497,6 +502,11 @@ namespace RegEdit
 				EditForm frm = new EditForm();
 				frm.valueName = key_name;
 				frm.valueData = key_data;
+				if (key_type == "DWord")
+				{
+					// The list shows "0x1F (31)"; the box gets 31, which SetValue can store.
+					frm.valueData = key_data.Substring(key_data.IndexOf('(') + 1).TrimEnd(')');
+				}
 				if (frm.edit_dialog() )
 				{
 					RegistryKey rootkey = get_rootkey();
@@ -552,16 +562,16 @@ namespace RegEdit
 					string one_line = sr.ReadLine();
 
 					System.Text.RegularExpressions.Regex key_regex 
-						= new System.Text.RegularExpressions.Regex(@"\s*\[(.*)\]\s*");
+						= new System.Text.RegularExpressions.Regex(@"^\s*\[(.*)\]\s*$");
 					System.Text.RegularExpressions.Regex note_regex 
 						= new System.Text.RegularExpressions.Regex(@"^\s*;.*");
 					System.Text.RegularExpressions.Regex value_regex 
-						= new System.Text.RegularExpressions.Regex(@"^\x22(\w+)\x22[=]([\w\W]+)");
+						= new System.Text.RegularExpressions.Regex(@"^\x22([^\x22]*)\x22[=]([\w\W]+)");
 
 					string strKeyPath="";
 					
-					// The header test runs before the comment and value tests, so a line that
-					// matches it is always treated as a key.
+					// The header test runs before the comment and value tests, so a line that is
+					// all one [...] is always treated as a key.
 					if (one_line != null && key_regex.IsMatch(one_line))
 					{
 						regkey = null;
@@ -632,8 +642,8 @@ namespace RegEdit
 						{
 							string HexStr = "";
 							HexStr = val_data.Substring(iRet+4);
-							HexStr.Trim();
-							string[] HexStrArray = HexStr.Split(',');
+							HexStr = HexStr.Trim();
+							string[] HexStrArray = HexStr.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
 							byte[] HexByteArray;
 
 							HexByteArray = HexNs.HexC.HexStrArrayToBytesArray(HexStrArray);
@@ -724,7 +734,8 @@ namespace RegEdit
 			if (frm.add_key_dialog() )
 			{
 				RegistryKey subkey = OpenCurrentSubKey (true);
-				subkey.CreateSubKey (frm.valueData);
+				subkey.CreateSubKey (frm.valueData).Close();
+				subkey.Close();
 				// Adds the node without a rebuild. Its text must equal the key name, because paths
 				// are rebuilt from node text.
 				treeView1.SelectedNode.Nodes.Add (frm.valueData);	
@@ -806,6 +817,7 @@ namespace RegEdit
 			{
 				RegistryKey subkey = OpenCurrentSubKey (true);
 				subkey.DeleteValue(key_name);
+				subkey.Close();
 
 				ShowDetails();
 			}
@@ -821,6 +833,7 @@ namespace RegEdit
 			exportRegkey[0] = subKey;
 
 			generateRegFile(exportRegkey);
+			subKey.Close();
 		}
 
 		private void generateRegFile(RegistryKey[] rgk)
@@ -864,13 +877,18 @@ namespace RegEdit
 				FileStream fs = new FileStream (file_name, System.IO.FileMode.Create);
 				StreamWriter sw = new StreamWriter (fs);
 
-				foreach(RegistryKey theRgkey in rgk)
+				try
 				{
-					writeCurrLevel2File (theRgkey,sw);
+					foreach(RegistryKey theRgkey in rgk)
+					{
+						writeCurrLevel2File (theRgkey,sw);
+					}
 				}
-
-				sw.Close ();
-				fs.Close ();
+				finally
+				{
+					sw.Close ();
+					fs.Close ();
+				}
 			}
 			sfd.Dispose();
 		}
@@ -991,7 +1009,12 @@ namespace RegEdit
 			foreach (string one_key in SubKeys)
 			{
 				RegistryKey tmpRGK = rgk.OpenSubKey (one_key);
-				writeCurrLevel2File (tmpRGK,sw);
+				// A subkey that can't be opened is left out.
+				if (tmpRGK != null)
+				{
+					writeCurrLevel2File (tmpRGK,sw);
+					tmpRGK.Close();
+				}
 			}
 		}
 
@@ -1000,6 +1023,11 @@ namespace RegEdit
 			string subkey_name = get_subkey_name();
 			RegistryKey rootkey = get_rootkey();
 
+			// A top node gives "", and deleting that would empty the whole root.
+			if (subkey_name == "")
+			{
+				return;
+			}
 
 			DialogResult result = MessageBox.Show(
 				"Do you really want to delete the key: " + subkey_name, 
@@ -1010,13 +1038,14 @@ namespace RegEdit
 				// The parent is taken before Remove so that the selection can move to it, and
 				// ShowDetails then lists the parent's values.
 				TreeNode parentNode = treeView1.SelectedNode.Parent;
+				// DeleteSubKey refuses a key that has subkeys; those go with the whole branch.
 				try
 				{
 					rootkey.DeleteSubKey(subkey_name);
 				}
 				catch
 				{
-					rootkey.DeleteSubKey(subkey_name);
+					rootkey.DeleteSubKeyTree(subkey_name);
 				}
 
 				treeView1.SelectedNode.Remove();

@@ -106,8 +106,12 @@ namespace OpenNETCF.Win32
 			key.DeleteValue(name);
 		}
 
-		// The device's registry deletes a key together with its subkeys.
 		public void DeleteSubKey(string subkey)
+		{
+			key.DeleteSubKey(subkey);
+		}
+
+		public void DeleteSubKeyTree(string subkey)
 		{
 			key.DeleteSubKeyTree(subkey);
 		}

@@ -19,6 +19,8 @@ namespace RegEdit.Tests
 				Registry.CurrentUser.CreateSubKey(user_key);
 				Registry.Users.CreateSubKey("default");
 				ui.Test.CreateSubKey("child");
+				Unopenable(ui.Path + @"\Locked");
+				Unopenable(ui.Path + @"\Hidden");
 				try
 				{
 					ui.Start();
@@ -33,6 +35,7 @@ namespace RegEdit.Tests
 				Assert.NotNull(ui.Node(@"HKEY_CLASSES_ROOT\.txt"));
 				Assert.NotNull(ui.Node(@"HKEY_CURRENT_USER\" + user_key));
 				Assert.NotNull(ui.Node(ui.Path + @"\child"));
+				Assert.Equal(3, ui.Node(ui.Path).Nodes.Count);
 				Assert.NotNull(ui.Node(@"HKEY_USERS\default"));
 				Assert.Equal(new[] { "Name", "Type", "Data" },
 					ui.Field<ListView>("listView1").Columns.Cast<ColumnHeader>().Select(c => c.Text));
@@ -111,16 +114,19 @@ namespace RegEdit.Tests
 		}
 
 		[Fact]
-		public void DeleteKey_RemovesTheKeyWithItsSubkeys_AndSelectsTheParent()
+		public void DeleteKey_RemovesTheKeyWithItsSubkeys_AndSelectsTheParent_ARootStays()
 		{
 			using (Ui ui = new Ui())
 			{
 				ui.Test.SetValue("parent_value", "p");
 				ui.Test.CreateSubKey(@"doomed\inner");
 				ui.Start();
-				ui.Select(ui.Path + @"\doomed");
+				ui.Select("HKEY_LOCAL_MACHINE");
 
+				// A root asks nothing and stays, so the answer is left for the key's own box.
 				ui.Answer(true);
+				ui.Click("TreeViewContextMenuItem_DeleteKey");
+				ui.Select(ui.Path + @"\doomed");
 				ui.Click("TreeViewContextMenuItem_DeleteKey");
 
 				Assert.Null(ui.Test.OpenSubKey("doomed"));
@@ -192,6 +198,9 @@ namespace RegEdit.Tests
 
 				ui.Answer(true, null, "new");
 				ui.Activate("s");
+				ui.Answer(true);
+				ui.Activate("d");
+				Assert.Equal(31, ui.Test.GetValue("d"));
 				ui.Answer(true, null, "42");
 				ui.Activate("d");
 				ui.Answer(false, null, "99");
@@ -266,6 +275,16 @@ namespace RegEdit.Tests
 			}
 		}
 
+		/// <summary>
+		/// Makes a key that is listed but can't be opened: Mono's registry keeps key folders in
+		/// lower case, so a folder with capitals is seen by GetSubKeyNames and not by OpenSubKey.
+		/// </summary>
+		private static void Unopenable(string path)
+		{
+			Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"),
+				"LocalMachine", path.Substring(path.IndexOf('\\') + 1).Replace('\\', '/')));
+		}
+
 		private static string NewFolder()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "regedit-files-" + Guid.NewGuid().ToString("N"));
@@ -296,6 +315,9 @@ namespace RegEdit.Tests
 					"\"d2\"=dword:0000002A ; a trailing comment",
 					"\"b\"=hex:01,AB",
 					"\"m\"=mui_sz:\"a,b\"",
+					"\"a name.x-y\"=\"in [brackets]\"",
+					"\"\"=\"default\"",
+					"\"empty\"=hex:",
 					"[" + ui.Path + @"\fresh\inner]",
 					"\"x\"=\"y\"" });
 				ui.Start();
@@ -305,6 +327,8 @@ namespace RegEdit.Tests
 
 				AssertValues(ui.Test.OpenSubKey("imp"));
 				Assert.Equal(42, ui.Test.OpenSubKey("imp").GetValue("d2"));
+				Assert.Equal("in [brackets]", ui.Test.OpenSubKey("imp").GetValue("a name.x-y"));
+				Assert.Equal("default", ui.Test.OpenSubKey("imp").GetValue(""));
 				Assert.Equal("y", ui.Test.OpenSubKey(@"fresh\inner").GetValue("x"));
 				Assert.NotNull(ui.Node(ui.Path + @"\imp"));
 				Assert.NotNull(ui.Node(ui.Path + @"\fresh\inner"));
@@ -352,6 +376,7 @@ namespace RegEdit.Tests
 			{
 				ui.Test.CreateSubKey(@"part\child").SetValue("c", "1");
 				ui.Test.CreateSubKey("other").SetValue("o", "2");
+				Unopenable(ui.Path + @"\part\Locked");
 				string folder = NewFolder();
 				ui.Start();
 				ui.Select(ui.Path + @"\part");
