@@ -830,6 +830,11 @@ namespace RegEdit
 
 			// The selected key is opened read-only and exported with its whole subtree.
 			RegistryKey subKey = rootkey.OpenSubKey(subkey_name);
+			// A key that can't be opened is not exported.
+			if (subKey == null)
+			{
+				return;
+			}
 			exportRegkey[0] = subKey;
 
 			generateRegFile(exportRegkey);

@@ -379,9 +379,12 @@ namespace RegEdit.Tests
 				Unopenable(ui.Path + @"\part\Locked");
 				string folder = NewFolder();
 				ui.Start();
-				ui.Select(ui.Path + @"\part");
+				ui.Select(ui.Path + @"\part\Locked");
 
+				// A key that can't be opened asks for no file, so the answer is left for part's.
 				ui.Answer(true, Path.Combine(folder, "part"));
+				ui.Click("TreeViewContextMenuItem_exportSubkeyTree");
+				ui.Select(ui.Path + @"\part");
 				ui.Click("TreeViewContextMenuItem_exportSubkeyTree");
 
 				Assert.Equal(new[] { "[" + ui.Path + @"\part]", "[" + ui.Path + @"\part\child]", "\"c\"=\"1\"" },
