@@ -441,56 +441,56 @@ namespace RegEdit
 		/// column order set in InitRegistry. All three outputs are "" when the method returns
 		/// false.
 		/// </summary>
-		private bool GetItemSeleced(out string key_name,out string key_type,out string key_data)
+		private bool GetItemSelected(out string val_name,out string val_type,out string val_data)
 		{
 			TreeNode tn = treeView1.SelectedNode;
 			ListView.SelectedIndexCollection item_indexs = listView1.SelectedIndices;
-			key_name ="";
-			key_type ="";
-			key_data ="";
+			val_name ="";
+			val_type ="";
+			val_data ="";
 			if (item_indexs.Count == 0)
 			{
 				return false;
 			}
 			
 			int item_idx = item_indexs[0];
-			key_name = listView1.Items[item_idx].SubItems[0].Text;
-			key_type = listView1.Items[item_idx].SubItems[1].Text;
-			key_data = listView1.Items[item_idx].SubItems[2].Text;
+			val_name = listView1.Items[item_idx].SubItems[0].Text;
+			val_type = listView1.Items[item_idx].SubItems[1].Text;
+			val_data = listView1.Items[item_idx].SubItems[2].Text;
 
 			return true;
 		}
 		private void listView1_ItemActivate(object sender, System.EventArgs e)
 		{			
-			string key_name, key_type, key_data;
-			if (!GetItemSeleced(out key_name, out key_type, out key_data))
+			string val_name, val_type, val_data;
+			if (!GetItemSelected(out val_name, out val_type, out val_data))
 			{
 				return;
 			}
 
-			if (key_type == "MultiString")
+			if (val_type == "MultiString")
 			{
 				MZForm edit_form = new MZForm();
 				RegistryKey rootkey = get_rootkey();
 				RegistryKey subkey = rootkey.OpenSubKey(get_subkey_name(),true);
 				string[] new_data = null;
-				string[] old_data = (string[])subkey.GetValue(key_name);
-				edit_form.valueName = key_name;
+				string[] old_data = (string[])subkey.GetValue(val_name);
+				edit_form.valueName = val_name;
 				edit_form.edit_dialog (old_data);
 				new_data = edit_form.GetvalueData();
 				subkey.SetValue (edit_form.valueName, new_data,RegistryValueKind.MultiString);
 				subkey.Close();
 				ShowDetails();
 			}
-			else if (key_type == "Binary")
+			else if (val_type == "Binary")
 			{
 				HexEditForm edit_form = new HexEditForm();
 				RegistryKey rootkey = get_rootkey();
 				RegistryKey subkey = rootkey.OpenSubKey(get_subkey_name(),true);
 				byte[] new_data = null;
 				byte[] old_data = null;
-				old_data = (byte[])subkey.GetValue(key_name);
-				edit_form.valueName = key_name;
+				old_data = (byte[])subkey.GetValue(val_name);
+				edit_form.valueName = val_name;
 				edit_form.edit_dialog (old_data);
 				new_data = edit_form.GetvalueData();
 				subkey.SetValue (edit_form.valueName, new_data,RegistryValueKind.Binary);
@@ -500,24 +500,24 @@ namespace RegEdit
 			else
 			{
 				EditForm frm = new EditForm();
-				frm.valueName = key_name;
-				frm.valueData = key_data;
-				if (key_type == "DWord")
+				frm.valueName = val_name;
+				frm.valueData = val_data;
+				if (val_type == "DWord")
 				{
 					// The list shows "0x1F (31)"; the box gets 31, which SetValue can store.
-					frm.valueData = key_data.Substring(key_data.IndexOf('(') + 1).TrimEnd(')');
+					frm.valueData = val_data.Substring(val_data.IndexOf('(') + 1).TrimEnd(')');
 				}
 				if (frm.edit_dialog() )
 				{
 					RegistryKey rootkey = get_rootkey();
 					RegistryKey subkey = rootkey.OpenSubKey(get_subkey_name(),true);
-					if (key_type == "String")
+					if (val_type == "String")
 					{
-						subkey.SetValue(key_name, frm.valueData);
+						subkey.SetValue(val_name, frm.valueData);
 					}
-					else if (key_type == "DWord")
+					else if (val_type == "DWord")
 					{
-						subkey.SetValue(key_name, frm.valueData, RegistryValueKind.DWord);
+						subkey.SetValue(val_name, frm.valueData, RegistryValueKind.DWord);
 					}
 					subkey.Close();
 					ShowDetails();
@@ -802,21 +802,21 @@ namespace RegEdit
 
 		private void ListViewContextMenuItem_Delete_Click(object sender, System.EventArgs e)
 		{
-			string key_name, key_type, key_data;
-			if (!GetItemSeleced(out key_name, out key_type, out key_data))
+			string val_name, val_type, val_data;
+			if (!GetItemSelected(out val_name, out val_type, out val_data))
 			{
 				return;
 			}
 
 			// OK is the default button, so pressing Enter confirms the delete.
 			DialogResult result = MessageBox.Show(
-				"Do you really want to delete the value: " + key_name + "=" + key_data, 
+				"Do you really want to delete the value: " + val_name + "=" + val_data, 
 				"Warning!",MessageBoxButtons.OKCancel,
 				MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1);
 			if (DialogResult.OK == result)
 			{
 				RegistryKey subkey = OpenCurrentSubKey (true);
-				subkey.DeleteValue(key_name);
+				subkey.DeleteValue(val_name);
 				subkey.Close();
 
 				ShowDetails();
