@@ -575,9 +575,9 @@ namespace RegEdit
 					if (one_line != null && key_regex.IsMatch(one_line))
 					{
 						regkey = null;
-						System.Text.RegularExpressions.Match theKeyMacth = key_regex.Match(one_line);
+						System.Text.RegularExpressions.Match theKeyMatch = key_regex.Match(one_line);
 		
-						strKeyPath = theKeyMacth.Groups[1].ToString();
+						strKeyPath = theKeyMatch.Groups[1].ToString();
 						TmpKeyPath = strKeyPath.Split('\\');
 						// The first segment must exactly equal one of the four root names.
 						regkey = getRootByString(TmpKeyPath[0]);			
