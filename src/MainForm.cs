@@ -357,7 +357,7 @@ namespace RegEdit
 						for (int i = 0; i < val.Length; i++)
 						{
 							if (i != 0) value_data += " ";
-							value_data += val[i].ToString();
+							value_data += val[i];
 						}
 						break;
 					case RegistryValueKind.Binary :
@@ -365,8 +365,7 @@ namespace RegEdit
 						for (int i = 0; i< bval.Length; i++)
 						{
 							// Each byte gets a leading space, so { 0x01, 0xAB } shows as " 01 AB".
-							string tempData = String.Format(" {0:X2}", bval[i]);
-							value_data += tempData;
+							value_data += String.Format(" {0:X2}", bval[i]);
 						}
 						break;
 					case RegistryValueKind.DWord:
@@ -443,7 +442,6 @@ namespace RegEdit
 		/// </summary>
 		private bool GetItemSelected(out string val_name,out string val_type,out string val_data)
 		{
-			TreeNode tn = treeView1.SelectedNode;
 			ListView.SelectedIndexCollection item_indexs = listView1.SelectedIndices;
 			val_name ="";
 			val_type ="";
