@@ -7,7 +7,7 @@ using Xunit;
 
 namespace RegEdit.Tests
 {
-	public class JobTests
+	public class MainFormTests
 	{
 		[Fact]
 		public void Start_ShowsTheFourRootsWithTheirSubkeysAndTheColumns()
